@@ -1,0 +1,8 @@
+namespace BrailleAndTextViewer.ViewModels
+{
+    interface INotifyViewers
+    {
+        void InvalidateSize();
+        void InvalidateContent();
+    }
+}

@@ -1,0 +1,9 @@
+using System.Windows;
+
+namespace BrailleAndTextViewer.Views.Controls
+{
+    interface IBrailleMessageControl
+    {
+        Rect GetSelectionRect();
+    }
+}

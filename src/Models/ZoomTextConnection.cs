@@ -192,7 +192,7 @@ namespace BrailleAndTextViewer.Models
             }
             catch (Exception ex)
             {
-                Logging.FSLogError(Logger.FusionRendering, $"Error while notifying PositionChanged: {ex.Message}");
+                Logging.FSLogError(Logger.FusionRendering, $"Error while notifying HeightChanged: {ex.Message}");
             }
         }
 

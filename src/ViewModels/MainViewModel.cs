@@ -10,7 +10,6 @@
 using System.Collections.ObjectModel;
 using BrailleAndTextViewer.Services;
 using BrailleAndTextViewer.Utilities;
-using BrailleAndTextViewer.ViewModels.Settings;
 using System.Windows;
 using FSLogging;
 using BrailleAndTextViewer.Views;

@@ -84,6 +84,28 @@ namespace BrailleAndTextViewer.Tests
         }
 
         [Fact]
+        public void SettingValuesMapToTheViewersOwnAndUnknownOnesToUnknown()
+        {
+            var positions = new List<WindowPosition>();
+            var styles = new List<TextViewerTrackingStyle>();
+            var enabled = new List<bool>();
+            m_communicator.WindowPositionChanged += (sender, e) => positions.Add(e.WindowPosition);
+            m_communicator.TextViewerTrackingStyleChanged += (sender, e) => styles.Add(e.TrackingStyle);
+            m_communicator.TextViewerEnabledChanged += (sender, e) => enabled.Add(e.Enabled);
+
+            foreach (var value in new[] { 0, 1, 2 })
+            {
+                m_screenReader.Notification.OnWindowPositionChanged(value);
+                m_screenReader.Notification.OnTextViewerTrackingStyleChanged(value);
+                m_screenReader.Notification.OnTextViewerEnabledChanged(value);
+            }
+
+            Assert.Equal(new[] { WindowPosition.Top, WindowPosition.Bottom, WindowPosition.Unknown }, positions);
+            Assert.Equal(new[] { TextViewerTrackingStyle.AutoAdvance, TextViewerTrackingStyle.Center, TextViewerTrackingStyle.Unknown }, styles);
+            Assert.Equal(new[] { false, true, true }, enabled);
+        }
+
+        [Fact]
         public void ExitMessageRequestsShutdown()
         {
             m_screenReader.Notification.OnExitMessage();

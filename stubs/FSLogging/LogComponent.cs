@@ -18,7 +18,7 @@ namespace FSLogging
         /// <summary>
         /// Writes one message through this event source and to Trace.
         /// </summary>
-        internal void Write(LogSubcomponent subcomponent, EventLevel level, string message)
+        internal void Log(LogSubcomponent subcomponent, EventLevel level, string message)
         {
             Write("Log", new EventSourceOptions { Level = level }, new { Subcomponent = subcomponent.Name, Message = message });
             Trace.WriteLine($"{level} {subcomponent.Name}: {message}");

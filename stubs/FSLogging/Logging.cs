@@ -10,27 +10,27 @@ namespace FSLogging
     {
         public static void FSLog(LogSubcomponent subcomponent, string message)
         {
-            subcomponent.Component.Write(subcomponent, EventLevel.Verbose, message);
+            subcomponent.Component.Log(subcomponent, EventLevel.Verbose, message);
         }
 
         public static void FSLogInformation(LogSubcomponent subcomponent, string message)
         {
-            subcomponent.Component.Write(subcomponent, EventLevel.Informational, message);
+            subcomponent.Component.Log(subcomponent, EventLevel.Informational, message);
         }
 
         public static void FSLogWarning(LogSubcomponent subcomponent, string message)
         {
-            subcomponent.Component.Write(subcomponent, EventLevel.Warning, message);
+            subcomponent.Component.Log(subcomponent, EventLevel.Warning, message);
         }
 
         public static void FSLogError(LogSubcomponent subcomponent, string message)
         {
-            subcomponent.Component.Write(subcomponent, EventLevel.Error, message);
+            subcomponent.Component.Log(subcomponent, EventLevel.Error, message);
         }
 
         public static void FSLogFatal(LogSubcomponent subcomponent, string message)
         {
-            subcomponent.Component.Write(subcomponent, EventLevel.Critical, message);
+            subcomponent.Component.Log(subcomponent, EventLevel.Critical, message);
         }
     }
 }

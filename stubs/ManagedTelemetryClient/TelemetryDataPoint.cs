@@ -19,7 +19,7 @@ namespace ManagedTelemetryClient
 
         public IReadOnlyList<TelemetryAttribute> Attributes { get; }
 
-        /// <summary>Copies of the points recorded so far, oldest first.</summary>
+        /// <summary>The points recorded so far, oldest first, in a list of its own.</summary>
         public static List<TelemetryDataPoint> Submitted
         {
             get

@@ -33,15 +33,16 @@ namespace BrailleAndTextViewer
 		{
 			try
 			{
-				var debugRegex = new Regex(@"[/-]debug", RegexOptions.IgnoreCase);
+				var debugRegex = new Regex(@"^[/-]debug$", RegexOptions.IgnoreCase);
 				// Group 1 captures only the letters after the colon, so "/mode:Hidden" and
 				// "-MODE:hidden" both yield a name for the enum lookup.
 				var modeRegex = new Regex(@"[/-]mode:([a-zA-Z]+)", RegexOptions.IgnoreCase);
 				foreach (var arg in args)
 				{
 					var debugMatch = debugRegex.Match(arg);
-					// An argument is tested for a mode only when it is not a debug switch, and
-					// neither pattern is anchored, so a match anywhere inside an argument counts.
+					// An argument is tested for a mode only when it is not a debug switch. The debug
+					// switch must be the whole argument, so a program path that holds "-debug" is
+					// not one; the mode pattern is not anchored and matches anywhere in an argument.
 					if (debugMatch.Success)
 					{
 						Debug = true;

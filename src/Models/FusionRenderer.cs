@@ -140,6 +140,7 @@ namespace BrailleAndTextViewer.Models
                             return;
                         }
 
+                        var ready = false;
                         for (var i = 0; i < MaxRetryCount; ++i)
                         {
                             if (i > 0)
@@ -151,8 +152,16 @@ namespace BrailleAndTextViewer.Models
                             if (zoomText.IsReady())
                             {
                                 Logging.FSLog(Logger.FusionCommunication, "ZoomText connection is ready.");
+                                ready = true;
                                 break;
                             }
+                        }
+
+                        if (!ready)
+                        {
+                            Logging.FSLogError(Logger.FusionCommunication, "ZoomText connection never became ready. Stopping thread...");
+                            RaiseShutdown();
+                            return;
                         }
 
                         if (!zoomText.SetNotificationCallback(this))
@@ -212,6 +221,7 @@ namespace BrailleAndTextViewer.Models
                     catch (Exception ex)
                     {
                         Logging.FSLogError(Logger.FusionRendering, $"Event error: {ex.Message}");
+                        RaiseShutdown();
                     }
                 }
             }

@@ -27,13 +27,14 @@ namespace BrailleAndTextViewer.Utilities
             // units onto the enlarged pixel grid. Pbgra32 keeps transparency.
             RenderTargetBitmap renderTarget = new(width, height, dpi.PixelsPerInchX, dpi.PixelsPerInchY, PixelFormats.Pbgra32);
 
-            using (DrawingContext drawingContext = new DrawingVisual().RenderOpen())
+            DrawingVisual drawingVisual = new();
+            using (DrawingContext drawingContext = drawingVisual.RenderOpen())
             {
                 VisualBrush sourceBrush = new(source);
                 drawingContext.DrawRectangle(sourceBrush, null, new Rect(new Point(), sourceBounds.Size));
             }
 
-            renderTarget.Render(source);
+            renderTarget.Render(drawingVisual);
             return renderTarget;
         }
 

@@ -62,7 +62,7 @@ namespace BrailleAndTextViewer.ViewModels
                 break;
             }
 
-            bool isNewText = m_rawText.CompareTo(text) != 0;
+            bool isNewText = string.CompareOrdinal(m_rawText, text) != 0;
             bool isNewStringFromTyping = false;
 
             if (isNewText)
@@ -73,7 +73,7 @@ namespace BrailleAndTextViewer.ViewModels
                 {
                     //track typing on deletion to prevent highlighting
                     int commonTextLength = Math.Min(m_rawText.Length, text.Length);
-                    if(m_rawText.Substring(0, commonTextLength).CompareTo(text.Substring(0, commonTextLength)) == 0)
+                    if(string.CompareOrdinal(m_rawText.Substring(0, commonTextLength), text.Substring(0, commonTextLength)) == 0)
                     {
                         isNewStringFromTyping = true;
                     }

@@ -113,7 +113,7 @@ namespace BrailleAndTextViewer.Views.Controls
             foreach (Match match in WordAndSpacesRegex.Matches(brailleText.FullText))
             {
                 double wordWidth = BrailleTextBlock.MeasureString(match.Value).Width;
-                if (currentWidth + wordWidth > maxSegmentWidth)
+                if (currentWidth + wordWidth > maxSegmentWidth && currentSegment.EndIndex >= currentSegment.StartIndex)
                 {
                     // Start a new segment
                     int nextSegmentStart = currentSegment.EndIndex + 1;

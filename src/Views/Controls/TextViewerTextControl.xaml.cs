@@ -220,13 +220,13 @@ namespace BrailleAndTextViewer.Views.Controls
             }
 
             if (m_selectedWordStartIndex != -1 && m_selectedWordEndIndex != -1 &&
-                m_selectedWordStartIndex >= newDisplayedLine.Value.StartIndex && m_selectedWordEndIndex <= newDisplayedLine.Value.EndIndex)
+                m_selectedWordStartIndex >= newDisplayedLine.Value.StartIndex && m_selectedWordEndIndex <= newDisplayedLine.Value.EndIndex + 1)
             {
                 int startIndex = m_selectedWordStartIndex - newDisplayedLine.Value.StartIndex;
                 int endIndex = m_selectedWordEndIndex - newDisplayedLine.Value.StartIndex;
                 PreSelectionRun.Text = newDisplayedLine.Value.Text.Substring(0, startIndex);
-                SelectionRun.Text = newDisplayedLine.Value.Text.Substring(startIndex, endIndex - startIndex + 1);
-                PostSelectionRun.Text = newDisplayedLine.Value.Text.Substring(endIndex + 1);
+                SelectionRun.Text = newDisplayedLine.Value.Text.Substring(startIndex, endIndex - startIndex);
+                PostSelectionRun.Text = newDisplayedLine.Value.Text.Substring(endIndex);
                 PreTextPaddingColumn.Width = new GridLength(newDisplayedLine.Value.PreTextPaddingWidth);
                 PostTextPaddingColumn.Width = new GridLength(newDisplayedLine.Value.PostTextPaddingWidth);
             }
@@ -299,7 +299,7 @@ namespace BrailleAndTextViewer.Views.Controls
         {
             ClearText();
 
-            if (string.IsNullOrEmpty(text.FullText))
+            if (string.IsNullOrEmpty(text?.FullText))
             {
                 return;
             }
@@ -326,6 +326,9 @@ namespace BrailleAndTextViewer.Views.Controls
 
             if (m_textForDisplay.Length > 0 && m_selectedWordStartIndex != -1 && m_selectedWordEndIndex != -1)
             {
+                AdditionalTextOnLeft = false;
+                AdditionalTextOnRight = false;
+
                 if (m_trackingStyle == TextViewerTrackingStyle.Center)
                 {
                     ApplyCenterTrackingStyle(m_textForDisplay, m_selectedWordStartIndex, m_selectedWordEndIndex);
@@ -457,7 +460,7 @@ namespace BrailleAndTextViewer.Views.Controls
                                 currentLineStartIndex = currentLineEndIndex + 1;
                             }
 
-                            currentLineEndIndex = currentLineStartIndex + currentLine.Length + selectedWord.Length;
+                            currentLineEndIndex = currentLineStartIndex + currentLine.Length + selectedWord.Length - 1;
 
                             // Continue loop to build postline text.
                             StringBuilder postLine = new StringBuilder();
@@ -739,7 +742,7 @@ namespace BrailleAndTextViewer.Views.Controls
                             PostSelectionRun.Text = selectionPostWhitespaceString + sbPostword.ToString();
 
                             // Add final line.
-                            m_lines.AddLast(new LineInfo(PreSelectionRun.Text + SelectionRun.Text + PostSelectionRun.Text, selectedWordStartIndex - PreSelectionRun.Text.Length, selectedWordEndIndex + PostSelectionRun.Text.Length, prewordWidth, postwordWidth));
+                            m_lines.AddLast(new LineInfo(PreSelectionRun.Text + SelectionRun.Text + PostSelectionRun.Text, selectedWordStartIndex - PreSelectionRun.Text.Length, selectedWordEndIndex + PostSelectionRun.Text.Length - 1, prewordWidth, postwordWidth));
                         }
                     }
                 }
@@ -811,7 +814,7 @@ namespace BrailleAndTextViewer.Views.Controls
                     }
                 }
                 int postWhitespaceIndex = comparison.LastIndexOf(sbPostWord.ToString());
-                if (postWhitespaceIndex < comparison.Length - 1)
+                if (postWhitespaceIndex != -1 && postWhitespaceIndex < comparison.Length - 1)
                 {
                     postWhitespaceString = comparison.Substring(postWhitespaceIndex + 1);
                 }
@@ -849,7 +852,7 @@ namespace BrailleAndTextViewer.Views.Controls
                             Match match = matches[index];
                             int matchEndingIndex = (runThroughIndex + match.Value.Length - 1);
 
-                            if (currentLineStartIndex == runThroughIndex)
+                            if (currentLineStartIndex <= runThroughIndex)
                             {
                                 foundMatchIndex = index;
                                 break;
@@ -878,7 +881,7 @@ namespace BrailleAndTextViewer.Views.Controls
                                 sizeTally += size;
                             }
 
-                            lineInfo.SetLineInfo(sb.ToString(), currentLineStartIndex - sb.Length, (currentLineStartIndex - 1), (fullSize - sizeTally), 0);
+                            lineInfo.SetLineInfo(sb.ToString(), runThroughIndex - sb.Length, (runThroughIndex - 1), (fullSize - sizeTally), 0);
 
                             return true;
                         }

@@ -22,7 +22,7 @@ namespace BrailleAndTextViewer.ViewModels.Converters
             System.Globalization.CultureInfo culture)
         {
             // Anything that is not a boolean true, including null, maps to the False value.
-            return value is bool && (bool)value ? True : False;
+            return value is true ? True : False;
         }
 
         public virtual object ConvertBack(object value, Type targetType, object parameter,
@@ -30,7 +30,7 @@ namespace BrailleAndTextViewer.ViewModels.Converters
         {
             // Returns true only for a value of type T equal to True. Any other value, for example
             // Hidden when True is Visible, gives false.
-            return value is T && EqualityComparer<T>.Default.Equals((T)value, True);
+            return value is T typedValue && EqualityComparer<T>.Default.Equals(typedValue, True);
         }
     }
 }

@@ -13,12 +13,11 @@ namespace BrailleAndTextViewer.ViewModels.Converters
     {
         public object? Convert(object value, Type targetType, object parameter, System.Globalization.CultureInfo culture)
         {
-            if (value is not WindowPosition)
+            if (value is not WindowPosition direction)
             {
                 return null;
             }
 
-            WindowPosition direction = (WindowPosition)value;
             // Any WindowPosition other than Top or Bottom falls through to this default, so the
             // bar docks at the top.
             DockEdge dockEdge = DockEdge.Top;
@@ -38,12 +37,11 @@ namespace BrailleAndTextViewer.ViewModels.Converters
 
         public object? ConvertBack(object value, Type targetType, object parameter, System.Globalization.CultureInfo culture)
         {
-            if (value is not DockEdge)
+            if (value is not DockEdge edge)
             {
                 return null;
             }
 
-            DockEdge edge = (DockEdge)value;
             // Edges other than Top and Bottom, such as left or right, come back as Unknown.
             WindowPosition dockedDirection = WindowPosition.Unknown;
 

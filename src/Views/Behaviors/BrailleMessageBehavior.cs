@@ -90,25 +90,25 @@ namespace BrailleAndTextViewer.Views.Behaviors
 
         private static void OnIsBrailleDotsControlChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
-            if (d is IBrailleMessageControl && (bool)e.NewValue)
+            if (d is IBrailleMessageControl control && (bool)e.NewValue)
             {
-                BrailleDotsControl = (IBrailleMessageControl)d;
+                BrailleDotsControl = control;
             }
         }
 
         private static void OnIsBrailleTextControlChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
-            if (d is IBrailleMessageControl && (bool)e.NewValue)
+            if (d is IBrailleMessageControl control && (bool)e.NewValue)
             {
-                BrailleTextControl = (IBrailleMessageControl)d;
+                BrailleTextControl = control;
             }
         }
 
         private static void OnIsBrailleTranslationBarChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
-            if (d is IBrailleTranslationBar && (bool)e.NewValue)
+            if (d is IBrailleTranslationBar translationBar && (bool)e.NewValue)
             {
-                BrailleTranslationBar = (IBrailleTranslationBar)d;
+                BrailleTranslationBar = translationBar;
             }
         }
     }

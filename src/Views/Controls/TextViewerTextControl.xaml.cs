@@ -177,7 +177,7 @@ namespace BrailleAndTextViewer.Views.Controls
                 {
                     LineInfo lineInfo = new LineInfo();
 
-                    if (CreatePrevPanningLineInfo(m_displayedLine.Value.StartIndex, m_textForDisplay, ref TextViewerTextBlock, ref lineInfo))
+                    if (CreatePrevPanningLineInfo(m_displayedLine.Value.StartIndex, m_textForDisplay, TextViewerTextBlock, lineInfo))
                     {
                         m_lines.AddFirst(lineInfo);
                         newDisplayedLine = m_lines.First;
@@ -199,7 +199,7 @@ namespace BrailleAndTextViewer.Views.Controls
                 {
                     LineInfo lineInfo = new LineInfo();
 
-                    if (CreateNextPanningLineInfo(m_displayedLine.Value.EndIndex, m_textForDisplay, ref TextViewerTextBlock, ref lineInfo))
+                    if (CreateNextPanningLineInfo(m_displayedLine.Value.EndIndex, m_textForDisplay, TextViewerTextBlock, lineInfo))
                     {
                         m_lines.AddLast(lineInfo);
                         newDisplayedLine = m_lines.Last;
@@ -258,8 +258,7 @@ namespace BrailleAndTextViewer.Views.Controls
 
         private static void OnDataSourceChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
-            TextViewerTextControl ctrl = d as TextViewerTextControl;
-            if (ctrl != null)
+            if (d is TextViewerTextControl ctrl)
             {
                 ctrl.UpdateText((TextViewerText)e.NewValue);
             }
@@ -267,8 +266,7 @@ namespace BrailleAndTextViewer.Views.Controls
 
         private static void OnTrackingStyleChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
-            TextViewerTextControl ctrl = d as TextViewerTextControl;
-            if (ctrl != null)
+            if (d is TextViewerTextControl ctrl)
             {
                 ctrl.UpdateTrackingStyle((TextViewerTrackingStyle)e.NewValue);
             }
@@ -822,7 +820,7 @@ namespace BrailleAndTextViewer.Views.Controls
         }
 
         // Assumes there is a left side to be creating a panning line for.
-        private static bool CreatePrevPanningLineInfo(int currentLineStartIndex, string fullText, ref TextBlock textBlock, ref LineInfo lineInfo)
+        private static bool CreatePrevPanningLineInfo(int currentLineStartIndex, string fullText, TextBlock textBlock, LineInfo lineInfo)
         {
             lineInfo.Clear();
 
@@ -893,7 +891,7 @@ namespace BrailleAndTextViewer.Views.Controls
         }
 
         // Assumes there is a right hand segment to be creating a panning line for.
-        private static bool CreateNextPanningLineInfo(int currentLineEndIndex, string fullText, ref TextBlock textBlock, ref LineInfo lineInfo)
+        private static bool CreateNextPanningLineInfo(int currentLineEndIndex, string fullText, TextBlock textBlock, LineInfo lineInfo)
         {
             lineInfo.Clear();
 

@@ -409,9 +409,9 @@ internal class FusionCommunicator : IFusionMessageService, IFusionSettingsServic
             {
                 using (AutoResetEvent autoResetEvent = new AutoResetEvent(false))
                 {
-                    using (Timer timer = new Timer(delegate (object? obj)
+                    using (Timer timer = new Timer(delegate (object? state)
                     {
-                        ((AutoResetEvent)obj!).Set();
+                        ((AutoResetEvent)state!).Set();
                     }, autoResetEvent, 0, JAWSAliveCheckInterval))
                     {
                         WaitHandle[] waitHandles = new WaitHandle[2]
@@ -419,8 +419,8 @@ internal class FusionCommunicator : IFusionMessageService, IFusionSettingsServic
                             autoResetEvent,
                             m_communicatorStopEvent
                         };
-                        bool flag = false;
-                        while (!flag)
+                        bool done = false;
+                        while (!done)
                         {
                             switch (WaitHandle.WaitAny(waitHandles))
                             {
@@ -429,12 +429,12 @@ internal class FusionCommunicator : IFusionMessageService, IFusionSettingsServic
                                     {
                                         Logging.FSLog(Logger.FusionCommunication, "Lost JAWS connection. Shutting down.");
                                         RaiseShutdown();
-                                        flag = true;
+                                        done = true;
                                     }
                                     break;
                                 case 1:
                                     Logging.FSLog(Logger.FusionCommunication, "Stop event received.");
-                                    flag = true;
+                                    done = true;
                                     break;
                             }
                         }

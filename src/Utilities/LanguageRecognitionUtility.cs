@@ -27,7 +27,7 @@ namespace BrailleAndTextViewer.Utilities
             int rtlCount = 0;
             int specialCharactersCount = 0;
 
-            var InputStr = new StringInfo(input);
+            var inputInfo = new StringInfo(input);
 
             TextElementEnumerator enumerator = StringInfo.GetTextElementEnumerator(input);
 
@@ -53,7 +53,7 @@ namespace BrailleAndTextViewer.Utilities
 
             // Integer division: for 5 elements the threshold is 2, so 3 right-to-left elements are
             // enough.
-            return (rtlCount > InputStr.LengthInTextElements / 2);
+            return (rtlCount > inputInfo.LengthInTextElements / 2);
         }
 
         // special characters include:

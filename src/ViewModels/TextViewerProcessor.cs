@@ -53,7 +53,7 @@ namespace BrailleAndTextViewer.ViewModels
             while (text.Length > 0)
             {
                 char value = text[text.Length - 1];
-                if (IsControlCharacter(value))
+                if (IsControlOrSpaceCharacter(value))
                 {
                     text = text.Remove(text.Length - 1);
                     continue;
@@ -129,7 +129,7 @@ namespace BrailleAndTextViewer.ViewModels
             return result;
         }
 
-        private bool IsControlCharacter(char character)
+        private bool IsControlOrSpaceCharacter(char character)
         {
             return char.IsControl(character) || spaceCharSet.Contains(character);
         }
@@ -150,7 +150,7 @@ namespace BrailleAndTextViewer.ViewModels
             StringBuilder parsedText = new StringBuilder(m_parsedText);
             for (int index = 0; index < parsedText.Length; index++)
             {
-                if (IsControlCharacter(parsedText[index]))
+                if (IsControlOrSpaceCharacter(parsedText[index]))
                 {
                     parsedText[index] = ' ';
                 }

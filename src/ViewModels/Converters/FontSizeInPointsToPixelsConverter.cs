@@ -8,11 +8,11 @@ namespace BrailleAndTextViewer.ViewModels.Converters
 	{
 		public object? Convert(object value, Type targetType, object parameter, System.Globalization.CultureInfo culture)
 		{
-			var emvalue = (double)value;
-			var fsc = new System.Windows.FontSizeConverter();
+			var sizeInPoints = (double)value;
+			var fontSizeConverter = new System.Windows.FontSizeConverter();
 			// FontSizeConverter parses the "pt" suffix and scales by 96/72, so 12 points become 16
 			// pixels.
-			var fontSizeInPixels = (double)fsc.ConvertFrom($"{emvalue}pt");
+			var fontSizeInPixels = (double)fontSizeConverter.ConvertFrom($"{sizeInPoints}pt");
 			return fontSizeInPixels;
 		}
 

@@ -674,7 +674,7 @@ namespace BrailleAndTextViewer.Views.Controls
                             else
                             {
                                 // Should fit with nominal padding, check for pre-segment words.
-                                double halfOfTotalWidthMinusFirstWordBeforeAndWord = fullSize / 2 - wordSize / 2;
+                                double halfOfTotalWidthMinusSelectedWord = fullSize / 2 - wordSize / 2;
 
                                 double preTally = 0;
 
@@ -682,7 +682,7 @@ namespace BrailleAndTextViewer.Views.Controls
                                 {
                                     string wordAtIndex = words[index];
                                     double wordSizeAtIndex = TextViewerTextBlock.MeasureString(wordAtIndex).Width;
-                                    if (preTally + wordSizeAtIndex > halfOfTotalWidthMinusFirstWordBeforeAndWord)
+                                    if (preTally + wordSizeAtIndex > halfOfTotalWidthMinusSelectedWord)
                                     {
                                         // Mark indicator button when wrapping would take place.
                                         PreviousTextSegmentExists(true);
@@ -700,7 +700,7 @@ namespace BrailleAndTextViewer.Views.Controls
                                 {
                                     string wordAtIndex = words[index];
                                     double wordSizeAtIndex = TextViewerTextBlock.MeasureString(wordAtIndex).Width;
-                                    if (postTally + wordSizeAtIndex > halfOfTotalWidthMinusFirstWordBeforeAndWord)
+                                    if (postTally + wordSizeAtIndex > halfOfTotalWidthMinusSelectedWord)
                                     {
                                         // Mark indicator button when wrapping would take place.
                                         NextTextSegmentExists(true);
@@ -711,8 +711,8 @@ namespace BrailleAndTextViewer.Views.Controls
                                     postTally += wordSizeAtIndex;
                                 }
 
-                                prewordWidth = halfOfTotalWidthMinusFirstWordBeforeAndWord - preTally;
-                                postwordWidth = halfOfTotalWidthMinusFirstWordBeforeAndWord - postTally;
+                                prewordWidth = halfOfTotalWidthMinusSelectedWord - preTally;
+                                postwordWidth = halfOfTotalWidthMinusSelectedWord - postTally;
                             }
 
                             PreTextPaddingColumn.Width = new GridLength(prewordWidth);
@@ -754,12 +754,12 @@ namespace BrailleAndTextViewer.Views.Controls
         {
             int selectionWordIndex = -1;
             int wordsIndex = 0;
-            string wordCaseSensTemp = ""; 
+            string textThroughWord = ""; 
 
             foreach (string word in words)
             {
-                wordCaseSensTemp += word;
-                if (selectionFullTextStartIndex < wordCaseSensTemp.Length)
+                textThroughWord += word;
+                if (selectionFullTextStartIndex < textThroughWord.Length)
                 {
                     selectionWordIndex = wordsIndex;
                     break;

@@ -380,7 +380,7 @@ internal class FusionCommunicator : IFusionMessageService, IFusionSettingsServic
 
     public FusionCommunicator(IDispatchService dispatcher, DisplayMode displayMode)
     {
-        m_dispatcher = dispatcher ?? throw new ArgumentNullException("dispatcher");
+        m_dispatcher = dispatcher ?? throw new ArgumentNullException(nameof(dispatcher));
         m_displayMode = displayMode;
         m_communicatorThread = new Thread(CommunicatorThreadProc)
         {
@@ -414,7 +414,7 @@ internal class FusionCommunicator : IFusionMessageService, IFusionSettingsServic
                         ((AutoResetEvent)state!).Set();
                     }, autoResetEvent, 0, JAWSAliveCheckInterval))
                     {
-                        WaitHandle[] waitHandles = new WaitHandle[2]
+                        WaitHandle[] waitHandles = new WaitHandle[]
                         {
                             autoResetEvent,
                             m_communicatorStopEvent
@@ -455,18 +455,16 @@ internal class FusionCommunicator : IFusionMessageService, IFusionSettingsServic
 
     private Color ConvertRGBUINT(uint rgbValue)
     {
-        Color result;
         try
         {
             string value = rgbValue.ToString("X6");
-            result = (Color)ColorConverter.ConvertFromString("#" + value);
+            return (Color)ColorConverter.ConvertFromString("#" + value);
         }
         catch (Exception ex)
         {
             Logging.FSLogError(Logger.FusionCommunication, "Exception occured while converting RGB UINT. Returning black.: " + ex.Message);
-            result = Color.FromArgb(byte.MaxValue, 0, 0, 0);
+            return Colors.Black;
         }
-        return result;
     }
 
     #endregion

@@ -190,13 +190,11 @@ namespace BrailleAndTextViewer.Models
                             }
                             else if (index == 1)
                             {
-                                var currentSnapshot = CurrentSnapshot;
-                                zoomText.PositionChanged(currentSnapshot.WindowPosition);
+                                zoomText.PositionChanged(CurrentSnapshot.WindowPosition);
                             }
                             else if (index == 2)
                             {
-                                var currentSnapshot = CurrentSnapshot;
-                                zoomText.HeightChanged(currentSnapshot.Height);
+                                zoomText.HeightChanged(CurrentSnapshot.Height);
                             }
                             else if (index == 3)
                             {

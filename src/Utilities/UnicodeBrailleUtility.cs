@@ -17,7 +17,7 @@ namespace BrailleAndTextViewer.Utilities
         private const char DefaultCharacter = ' ';
 
         // Start of the Unicode Braille space.
-        private const int UnicodeBrailleBaseValue = 10240; // 0x2800
+        private const int UnicodeBrailleBaseValue = 0x2800;
 
         // The blank braille character can sometimes be invisible in Windows terminal due to font issues.
         public static char BlankCharacter = '\u2800';
@@ -81,7 +81,7 @@ namespace BrailleAndTextViewer.Utilities
             for (int i = 0; i < dotPatterns.Count; i++)
             {
                 char c = CharFromDotPattern(dotPatterns[i]);
-                _ = stringBuilder.Append(c);
+                stringBuilder.Append(c);
             }
 
             return stringBuilder.ToString();

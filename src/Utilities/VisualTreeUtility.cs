@@ -24,8 +24,7 @@ namespace BrailleAndTextViewer.Utilities
 			}
 
 			var pointRelativeToRootControl = element.TranslatePoint(new Point(0, 0), control);
-			var result = new Rect(pointRelativeToRootControl, new Size(element.ActualWidth, element.ActualHeight));
-			return result;
+			return new Rect(pointRelativeToRootControl, new Size(element.ActualWidth, element.ActualHeight));
 		}
 
 
@@ -38,8 +37,7 @@ namespace BrailleAndTextViewer.Utilities
 			if (parent == null)
 				return null;
 
-			var parentT = parent as T ?? FindAncestor<T>(parent);
-			return parentT;
+			return parent as T ?? FindAncestor<T>(parent);
 		}
 	}
 }

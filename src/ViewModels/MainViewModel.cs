@@ -241,8 +241,7 @@ namespace BrailleAndTextViewer.ViewModels
 
 			// The processed result replaces TextViewerText as a whole, which raises
 			// PropertyChanged before TextMessageUpdated fires.
-			TextViewerText processedText = m_textViewerProcessor.ProcessText(e.Message);
-			TextViewerText = processedText;
+			TextViewerText = m_textViewerProcessor.ProcessText(e.Message);
 			TextMessageUpdated?.Invoke();
 		}
 

@@ -14,9 +14,7 @@ using BrailleAndTextViewer.Views.Behaviors;
 using BrailleAndTextViewer.WpfAppBar;
 using System.Windows;
 using System.Windows.Input;
-using Logging = FSLogging.Logging;
-using BitmapUtility = BrailleAndTextViewer.Utilities.BitmapUtility;
-using SystemMath = System.Math;
+using FSLogging;
 
 namespace BrailleAndTextViewer.Views
 {
@@ -93,7 +91,7 @@ namespace BrailleAndTextViewer.Views
         {
             // Rounding up keeps fractional heights from being cut short, e.g. 47.3 becomes 48, so
             // the reserved docked height is never smaller than the content.
-            double newHeight = SystemMath.Ceiling(e.NewSize.Height);
+            double newHeight = Math.Ceiling(e.NewSize.Height);
 
             Logging.FSLog(
                 Logger.General,

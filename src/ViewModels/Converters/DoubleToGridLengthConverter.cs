@@ -12,9 +12,7 @@ namespace BrailleAndTextViewer.ViewModels.Converters
         public object Convert(object value, Type targetType, object parameter, System.Globalization.CultureInfo culture)
         {
             // An unboxing cast, so a value that is not a boxed double throws InvalidCastException.
-            var doubleValue = (double)value;
-            var gridLength = new GridLength(doubleValue);
-            return gridLength;
+            return new GridLength((double)value);
         }
 
         public object ConvertBack(object value, Type targetType, object parameter, System.Globalization.CultureInfo culture)

@@ -7,7 +7,7 @@
  * state reach the text block only once those properties are first changed.
  */
 using BrailleAndTextViewer.Utilities;
-using Logging = FSLogging.Logging;
+using FSLogging;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Media;
@@ -201,8 +201,7 @@ namespace BrailleAndTextViewer.Views.Controls
             // Padding scales with the reduced size, 19.2 × 0.25 = 4.8 px on left and right and
             // none above or below, so spacing stays proportional to the arrow.
             double paddingWidth = newFontSize * PaddingWidthFactor;
-            Thickness newPadding = new Thickness(paddingWidth, 0d, paddingWidth, 0d);
-            IndicatorText.Padding = newPadding;
+            IndicatorText.Padding = new Thickness(paddingWidth, 0d, paddingWidth, 0d);
         }
 
         /// <summary>

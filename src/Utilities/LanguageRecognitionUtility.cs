@@ -3,12 +3,7 @@
  * classifies the first code point of each with ICU's directionality, and compares the count
  * against half the element count.
  */
-using BrailleAndTextViewer.Services;
-using System.Reflection.Metadata;
-using System.Windows;
 using System.Globalization;
-using FSLogging;
-using ManagedTelemetryClient;
 using Icu;
 
 

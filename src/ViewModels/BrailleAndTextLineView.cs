@@ -1,4 +1,3 @@
-using BrailleAndTextViewer.Models;
 
 namespace BrailleAndTextViewer.ViewModels
 {

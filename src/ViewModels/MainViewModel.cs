@@ -10,11 +10,7 @@
 using System.Collections.ObjectModel;
 using BrailleAndTextViewer.Services;
 using BrailleAndTextViewer.Utilities;
-using System.Windows;
 using FSLogging;
-using BrailleAndTextViewer.Views;
-using System.Windows.Interop;
-using BrailleAndTextViewer.Telemetry;
 using BrailleAndTextViewer.Models;
 using BrailleAndTextViewer.Models.FusionEvents;
 using BrailleAndTextViewer.Shared;

@@ -6,7 +6,6 @@ using System.Text.RegularExpressions;
 using BrailleAndTextViewer.Models;
 using BrailleAndTextViewer.Shared;
 using BrailleAndTextViewer.Utilities;
-using FSLogging;
 
 namespace BrailleAndTextViewer.ViewModels
 {

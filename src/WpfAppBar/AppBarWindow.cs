@@ -10,7 +10,6 @@ using System.Linq;
 using System.Windows;
 using System.Windows.Interop;
 using System.Runtime.InteropServices;
-using System.Windows.Media;
 using FSLogging;
 
 namespace BrailleAndTextViewer.WpfAppBar

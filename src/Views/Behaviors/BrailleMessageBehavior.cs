@@ -1,10 +1,5 @@
 using System.Windows;
-using System.Windows.Controls;
-using BrailleAndTextViewer.Shared;
-using BrailleAndTextViewer.ViewModels;
 using BrailleAndTextViewer.Views.Controls;
-using BrailleAndTextViewer.Views.Behaviors;
-using BrailleAndTextViewer.Utilities;
 
 namespace BrailleAndTextViewer.Views.Behaviors
 {

@@ -127,7 +127,7 @@ namespace BrailleAndTextViewer.Views.Controls
 
         public static readonly DependencyProperty IsRightToLeftLanguageProperty = DependencyProperty.Register("IsRightToLeftLanguage", typeof(bool), typeof(TextViewerTextControl), new PropertyMetadata(false));
 
-        public bool IsRtl
+        public bool IsRightToLeftLanguage
         {
             get { return (bool)GetValue(IsRightToLeftLanguageProperty); }
             set { SetValue(IsRightToLeftLanguageProperty, value); }
@@ -303,7 +303,7 @@ namespace BrailleAndTextViewer.Views.Controls
             }
 
             m_textForDisplay = text.FullText; // Store the full text string so it can be referenced later for panning. 
-            IsRtl = text.RightToLeftLanguage;
+            IsRightToLeftLanguage = text.RightToLeftLanguage;
 
             m_selectedWordStartIndex = text.SelectedWordStartIndex;
             m_selectedWordEndIndex = text.SelectedWordEndIndex;
